@@ -1,0 +1,9 @@
+namespace Beldevo.Year_2021_Rep.FtpService
+{
+    public enum FileListStyle
+    {
+        UnixStyle,
+        WindowsStyle,
+        Unknown
+    }
+}
