@@ -488,7 +488,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
 
              FtpWebRequest ftp;
              WebResponse response=null;
-             string url = string.Format("ftp://{0}/{1}", FTPConfig.ServerUrl, srcpath);
+             string url = string.Format("{0}/数据上报/{1}", FTPConfig.ServerUrl, srcpath).Trim();
 
               
                  try
