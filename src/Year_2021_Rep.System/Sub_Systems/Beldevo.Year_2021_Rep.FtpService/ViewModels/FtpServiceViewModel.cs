@@ -32,6 +32,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
             System.Timers.Timer timer = new System.Timers.Timer();
             timer.Interval = 2000;
             timer.Enabled = true;
+            timer.Elapsed += timer_Elapsed;
             
 
         }
