@@ -58,6 +58,17 @@ namespace FtpService.Tests
         }
 
         [Fact]
+        public void UploadSizesAndDeletesTheFileInLabelDir()
+        {
+            vm.LabelDir = "/up/";
+            Assert.Equal(10, vm.GetFileSize("x.bin", vm.LabelDir));
+            Assert.Equal(0, vm.GetFileSize("missing.bin", vm.LabelDir));
+
+            vm.DeleteFileName(vm.LabelDir + "x.bin", true);
+            Assert.False(File.Exists(ftp.Local("数据上报/up/x.bin")));
+        }
+
+        [Fact]
         public void GuessFileListStyle()
         {
             Assert.Equal(FileListStyle.UnixStyle, vm.GuessFileListStyle(new[] { "", "drwxr-xr-x   2 root root 4096 Dec 10 22:39 sub" }));

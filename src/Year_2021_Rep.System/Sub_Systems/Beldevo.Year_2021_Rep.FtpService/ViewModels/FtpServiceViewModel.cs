@@ -574,7 +574,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
              FileInfo finfo = new FileInfo(localFullPath);
              long allbye = (long)finfo.Length;
              fileName = finfo.Name;
-             long startfilesize = GetFileSize(fileName, remoteFilepath);//判断服务器已经存在的文件大小
+             long startfilesize = GetFileSize(fileName, remoteFilepath, isUpLoad);//判断服务器已经存在的文件大小
              if (startfilesize >= allbye)
              {
 
@@ -836,22 +836,23 @@ namespace Beldevo.Year_2021_Rep.FtpService
          /// </summary>
          /// <param name="filename">本地文件路径</param>      
          /// <param name="remoteFilepath">ftp目录下子目录</param>
+         /// <param name="isUpLoad">数据上报或数据下发目录</param>
          /// <returns></returns>
-         public long GetFileSize(string filename, string remoteFilepath)
+         public long GetFileSize(string filename, string remoteFilepath, bool isUpLoad = true)
          {
              long fileSize = 0;
              try
              {
                  FileInfo fileInf = new FileInfo(filename);
-                 var str = string.Empty;
+                 var str = FTPConfig.ServerUrl + (isUpLoad ? "/数据上报/" : "/数据下发/");
                  if (remoteFilepath.Length == 0)
                  {
-                     str = FTPConfig.ServerUrl + "/" + fileInf.Name;
+                     str = str + fileInf.Name;
 
                  }
                  else
                  {
-                     str = FTPConfig.ServerUrl + "/" + remoteFilepath + "/" + fileInf.Name;
+                     str = str + remoteFilepath + "/" + fileInf.Name;
                  }
 
                  FtpWebRequest reqFTP;
@@ -1142,7 +1143,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
              {
                  long size = ReaderFile(localFileName);
 
-                 state = FtpBrokenDownload(LabelDir + SelectedItem.Name, localFileName, false, size, updateProgress);
+                 state = FtpBrokenDownload(LabelDir + SelectedItem.Name, localFileName, true, size, updateProgress);
              }
 
                if (state)
@@ -1299,7 +1300,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
                  {
                      try
                      {
-                         DeleteFileName(finfo.Name,false);
+                         DeleteFileName(LabelDir + finfo.Name, true);
                      }
                      catch (IOException)
                      {
@@ -1361,7 +1362,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
              }
              else
              {
-                 DialogResult result = System.Windows.Forms.MessageBox.Show("上传失败", "上传 " + SelectedItem.Name, MessageBoxButtons.YesNo, MessageBoxIcon.Error);
+                 DialogResult result = System.Windows.Forms.MessageBox.Show("上传失败", "上传 " + finfo.Name, MessageBoxButtons.YesNo, MessageBoxIcon.Error);
                  FilePath = string.Empty;
              }
 
