@@ -36,7 +36,6 @@ namespace FtpService.Tests
             Directory.CreateDirectory(Path.GetDirectoryName(Local(path)));
             File.WriteAllBytes(Local(path), new byte[size]);
             File.SetLastWriteTime(Local(path), DateTime.Today.AddHours(12));
-            Directory.SetLastWriteTime(Path.GetDirectoryName(Local(path)), DateTime.Today.AddHours(12));
         }
 
         public void Dispose()
