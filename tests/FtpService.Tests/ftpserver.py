@@ -1,7 +1,7 @@
 # Test FTP server for FtpService.Tests, on Debian's pyftpdlib: ftpserver.py ROOT USER PASSWORD.
 # Listens on 127.0.0.1 at a free port and prints it. Sessions start in binary type, as IIS and
 # vsftpd answer SIZE; the user "iis" (same password) gets listings in the Windows (IIS) style.
-import logging, os, sys, time
+import logging, os, stat, sys, time
 from pyftpdlib.authorizers import DummyAuthorizer
 from pyftpdlib.filesystems import AbstractedFS
 from pyftpdlib.handlers import FTPHandler
@@ -15,7 +15,7 @@ class FileSystem(AbstractedFS):
             return
         for name in listing:
             st = os.stat(os.path.join(basedir, name))
-            size = "<DIR>" if os.path.isdir(os.path.join(basedir, name)) else str(st.st_size)
+            size = "<DIR>" if stat.S_ISDIR(st.st_mode) else str(st.st_size)
             when = time.strftime("%m-%d-%y  %I:%M%p", time.localtime(st.st_mtime))
             yield ("%s %20s %s\r\n" % (when, size, name)).encode("utf8")
 
