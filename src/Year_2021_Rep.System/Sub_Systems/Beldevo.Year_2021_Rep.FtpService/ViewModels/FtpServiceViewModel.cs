@@ -31,6 +31,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
         {
             System.Timers.Timer timer = new System.Timers.Timer();
             timer.Interval = 2000;
+            timer.AutoReset = false;
             timer.Enabled = true;
             timer.Elapsed += timer_Elapsed;
             
@@ -38,30 +39,38 @@ namespace Beldevo.Year_2021_Rep.FtpService
         }
         void timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            while (!CheckNetWorkIsConnect())
+            try
             {
-
-                Title = string.Empty;
-                Title = string.Format("已和{0}服务器断开连接", FTPConfig.ServerUrl);
-                AutoConnet = string.Format("正在尝试重新连接");
-                try
+                while (!CheckNetWorkIsConnect(false))
                 {
-                    string path = FTPConfig.ServerUrl;
-                    Connect(path);
 
-                    if (CheckNetWorkIsConnect())
+                    Title = string.Empty;
+                    Title = string.Format("已和{0}服务器断开连接", FTPConfig.ServerUrl);
+                    AutoConnet = string.Format("正在尝试重新连接");
+                    Thread.Sleep(2000);
+                    try
                     {
-                        Title = string.Format("重新连接{0}服务器成功", FTPConfig.ServerUrl);
-                        AutoConnet = string.Empty;
-                        break;
+                        string path = FTPConfig.ServerUrl;
+                        Connect(path);
+
+                        if (CheckNetWorkIsConnect(false))
+                        {
+                            Title = string.Format("重新连接{0}服务器成功", FTPConfig.ServerUrl);
+                            AutoConnet = string.Empty;
+                            break;
+                        }
                     }
-                }
-                catch (Exception)
-                {
-                    continue;
-                }
+                    catch (Exception)
+                    {
+                        continue;
+                    }
 
 
+                }
+            }
+            finally
+            {
+                ((System.Timers.Timer)sender).Start();
             }
         }
 
@@ -300,7 +309,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
         #endregion
 
         #region method
-         public bool CheckNetWorkIsConnect()
+         public bool CheckNetWorkIsConnect(bool isShowMessage = true)
          {
 
              bool state = true;
@@ -324,7 +333,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
              }
              catch (WebException ex)
              {
-                 if (ex.Status == WebExceptionStatus.ConnectFailure)
+                 if (ex.Status == WebExceptionStatus.ConnectFailure && isShowMessage)
                  {
                      System.Windows.MessageBox.Show(ex.Message);
 
