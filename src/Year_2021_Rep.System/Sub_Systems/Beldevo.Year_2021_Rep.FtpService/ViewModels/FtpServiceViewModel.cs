@@ -646,9 +646,9 @@ namespace Beldevo.Year_2021_Rep.FtpService
                      while (contentLen != 0)
                      {
                          strm.Write(buff, 0, contentLen);
+                         startbye = startbye + contentLen;
 
                          contentLen = fs.Read(buff, 0, buffLength);
-                         startbye = startbye + contentLen;
 
 
                          if (updateProgress != null)
