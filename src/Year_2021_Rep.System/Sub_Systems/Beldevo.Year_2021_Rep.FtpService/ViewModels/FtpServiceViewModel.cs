@@ -39,6 +39,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
         }
         void timer_Elapsed(object sender, ElapsedEventArgs e)
         {
+            System.Timers.Timer timer = (System.Timers.Timer)sender;
             try
             {
                 while (!CheckNetWorkIsConnect(false))
@@ -47,7 +48,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
                     Title = string.Empty;
                     Title = string.Format("已和{0}服务器断开连接", FTPConfig.ServerUrl);
                     AutoConnet = string.Format("正在尝试重新连接");
-                    Thread.Sleep(2000);
+                    Thread.Sleep((int)timer.Interval);
                     try
                     {
                         string path = FTPConfig.ServerUrl;
@@ -70,7 +71,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
             }
             finally
             {
-                ((System.Timers.Timer)sender).Start();
+                timer.Start();
             }
         }
 
