@@ -582,7 +582,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
              string fileName = string.Empty;
              bool isupSuccess = true;
              FileInfo finfo = new FileInfo(localFullPath);
-             long allbye = (long)finfo.Length;
+             long allbye = finfo.Length;
              fileName = finfo.Name;
              long startfilesize = GetFileSize(fileName, remoteFilepath, isUpLoad);//判断服务器已经存在的文件大小
              if (startfilesize >= allbye)
@@ -593,7 +593,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
              }
              else
              {
-                 long startbye = (long)startfilesize;
+                 long startbye = startfilesize;
 
                  if (updateProgress != null)
                  {
@@ -640,7 +640,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
                  {
                      //把上传的文件写入流
                      strm = reqFTP.GetRequestStream();
-                     fs.Seek((long)startbye, System.IO.SeekOrigin.Begin);//跳转指定字节处开始上传
+                     fs.Seek(startbye, System.IO.SeekOrigin.Begin);//跳转指定字节处开始上传
                      int contentLen = fs.Read(buff, 0, buffLength);
 
                      //告诉进度条总共上传了多少字节
@@ -781,7 +781,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
                  {
 
 
-                     updateProgress((long)totalBytes, (long)size);
+                     updateProgress(totalBytes, size);
 
 
                  }
