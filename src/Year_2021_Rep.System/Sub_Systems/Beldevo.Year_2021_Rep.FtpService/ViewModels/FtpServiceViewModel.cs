@@ -47,7 +47,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
 
                     Title = string.Empty;
                     Title = string.Format("已和{0}服务器断开连接", FTPConfig.ServerUrl);
-                    AutoConnet = string.Format("正在尝试重新连接");
+                    AutoConnet = "正在尝试重新连接";
                     Thread.Sleep((int)timer.Interval);
                     try
                     {
@@ -378,7 +378,6 @@ namespace Beldevo.Year_2021_Rep.FtpService
 
                 if (DirectoryIsExist(url,FTPConfig.UserName,FTPConfig.Password)==false)
                 {
-                    url=new Uri(FTPConfig.ServerUrl+"/"+temp);
                     bool state=CreateDirectory(url, FTPConfig.UserName, FTPConfig.Password);
                     if( state)
                     {
@@ -999,7 +998,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
 
              }
 
-             f.Name = Encoding.UTF8.GetString(Encoding.UTF8.GetBytes(processstr));
+             f.Name = processstr;
              return f;
          }
 
@@ -1170,7 +1169,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
                }
                else
                {
-                   DialogResult result=System.Windows.Forms.MessageBox.Show("下载失败", "下载" + SelectedItem.Name, MessageBoxButtons.YesNo, MessageBoxIcon.Error);
+                   System.Windows.Forms.MessageBox.Show("下载失败", "下载" + SelectedItem.Name, MessageBoxButtons.YesNo, MessageBoxIcon.Error);
                    FilePath = string.Empty;
                
                }
@@ -1372,7 +1371,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
              }
              else
              {
-                 DialogResult result = System.Windows.Forms.MessageBox.Show("上传失败", "上传 " + finfo.Name, MessageBoxButtons.YesNo, MessageBoxIcon.Error);
+                 System.Windows.Forms.MessageBox.Show("上传失败", "上传 " + finfo.Name, MessageBoxButtons.YesNo, MessageBoxIcon.Error);
                  FilePath = string.Empty;
              }
 
