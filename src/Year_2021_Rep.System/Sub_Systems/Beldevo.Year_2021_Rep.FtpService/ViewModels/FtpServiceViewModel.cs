@@ -93,7 +93,7 @@ namespace Beldevo.Year_2021_Rep.FtpService
             FileList = GetFileList(LabelDir);
         }
 
-        #region combined  property
+        #region property
         // 目录
    
         public string FilePath
@@ -545,14 +545,14 @@ namespace Beldevo.Year_2021_Rep.FtpService
          {
              List<FileStruct> myListArray = new List<FileStruct>();
              string[] dataRecords = datastring.Split('\n');
-             FileListStyle _directoryListStyle = GuessFileListStyle(dataRecords);
+             FileListStyle directoryListStyle = GuessFileListStyle(dataRecords);
              foreach (string s in dataRecords)
              {
-                 if (_directoryListStyle != FileListStyle.Unknown && s != "")
+                 if (directoryListStyle != FileListStyle.Unknown && s != "")
                  {
                      FileStruct f = new FileStruct();
                      f.Name = "..";
-                     switch (_directoryListStyle)
+                     switch (directoryListStyle)
                      {
                          case FileListStyle.UnixStyle:
                              f = ParseFileStructFromUnixStyleRecord(s);
@@ -1382,14 +1382,14 @@ namespace Beldevo.Year_2021_Rep.FtpService
          /// <summary>
          /// 显示进度 对话框
          /// </summary>
-         /// <param name="premax"></param>
-         /// <param name="premin"></param>
-         private void updateProgress(long premax, long premin)
+         /// <param name="totalBytes"></param>
+         /// <param name="transferredBytes"></param>
+         private void updateProgress(long totalBytes, long transferredBytes)
          {
-             var xx = Math.Round((Convert.ToDouble(premin * 100) / (premax)), 0);
+             var percent = Math.Round((Convert.ToDouble(transferredBytes * 100) / (totalBytes)), 0);
 
-             this.UpValue = xx;
-             this.ProgressLabel = xx + "%";
+             this.UpValue = percent;
+             this.ProgressLabel = percent + "%";
 
          }
 
